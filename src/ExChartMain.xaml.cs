@@ -381,15 +381,9 @@ namespace ExChartRH520
                           else
                           {
                               vaporWB = Math.Round(Convert.ToDouble(vaporWB), 2);
-                              // In the Celsius branch the dew point is converted to Fahrenheit as
-                              // well, while the grid labels it with the device's unit "C".
-                              dewpoint = dewpoint * 9 / 5 + 32;
                               humidityRatio = 0.6219 * vaporLocal / (atmPressure - vaporLocal);
-                              mixedRatio = humidityRatio * 1000 * 7.000027216;
-                              // The Celsius branch works out the mix ratio the same way and then
-                              // passes it through the F-to-C formula before storing it under the
-                              // "(g/Kg)" header.
-                              mixedRatio = (mixedRatio - 32) * 5 / 9;
+                              // Multiplying by 1000 gives grams per kilogram.
+                              mixedRatio = humidityRatio * 1000;
 
                               humidity = Math.Round(Convert.ToDouble(tkLine[4]), 2);
                               dewpoint = Math.Round(Convert.ToDouble(dewpoint), 2);
