@@ -131,6 +131,7 @@ namespace ExChartRH520
                   {                    
                       if (sp != null && sp.IsOpen)
                       {
+                          aTimer.Enabled = false;
                           SerialPortClose(sp);
                       }
 
@@ -217,9 +218,13 @@ namespace ExChartRH520
                 updateStatusBar(false, null, null, "Process completed!");
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
                 updateStatusBar(false);
+                MessageBox.Show
+                    (ex.Message, "ERROR:",
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Hand);
             }
         }
         #endregion
@@ -793,40 +798,45 @@ namespace ExChartRH520
               {
                   try
                   {
-                      isCompleted = false;
-                      tkRHData = null;
-                      read_line_data = String.Empty;
-                      read_line_data_length = 0;
-
-                      // Mouse capture is released once the first reading arrives, so a drag that
-                      // started on the download image does not keep moving the window.
-                      if (iRow == 1)
+                      // Several lines can arrive in one event, so lines are read for as long as the
+                      // port holds data.
+                      while (((SerialPort)sender).BytesToRead > 0)
                       {
-                          ReleaseMouseCapture();
-                          inDrag = false;
-                      }
+                          isCompleted = false;
+                          tkRHData = null;
+                          read_line_data = String.Empty;
+                          read_line_data_length = 0;
 
-                      SerialPort mp = (SerialPort)sender;
-                      read_line_data = mp.ReadLine().Trim();
-                      read_line_data_length = read_line_data.Length;
-                      tkRHData = read_line_data.Split(',');
+                          // Mouse capture is released once the first reading arrives, so a drag that
+                          // started on the download image does not keep moving the window.
+                          if (iRow == 1)
+                          {
+                              ReleaseMouseCapture();
+                              inDrag = false;
+                          }
 
-                      // Only lines that split into exactly six comma fields, are longer than 10
-                      // characters, start with a 10-character date and have a reading in field 4
-                      // are kept; anything else is dropped without being counted.
-                      if (tkRHData.Count() == 6 && read_line_data_length > 10 &&
-                          tkRHData[0].Length == 10 && !tkRHData[4].Equals("--"))
-                      {
-                          updateStatusBar(true, "Receiving: " + (iRow + 1).ToString("#,0"), null, "Collecting data....");
-                          // Each kept reading is stored as date, time, temperature, unit, RH and
-                          // RH suffix, followed by three empty fields that writeDataToGrid later
-                          // fills with dew point, wet bulb and mix ratio (indices 6 to 8).
-                          theInfo.Add(Convert.ToDateTime(tkRHData[0]).ToString("d") + "," +
-                              Convert.ToDateTime(tkRHData[1]).ToString("t") + "," +
-                              tkRHData[2] + "," + tkRHData[3] + "," + tkRHData[4] + "," +
-                              tkRHData[5] + ",,,");
-                          isCompleted = true;
-                          iRow++;
+                          SerialPort mp = (SerialPort)sender;
+                          read_line_data = mp.ReadLine().Trim();
+                          read_line_data_length = read_line_data.Length;
+                          tkRHData = read_line_data.Split(',');
+
+                          // Only lines that split into exactly six comma fields, are longer than 10
+                          // characters, start with a 10-character date and have a reading in field 4
+                          // are kept; anything else is dropped without being counted.
+                          if (tkRHData.Count() == 6 && read_line_data_length > 10 &&
+                              tkRHData[0].Length == 10 && !tkRHData[4].Equals("--"))
+                          {
+                              updateStatusBar(true, "Receiving: " + (iRow + 1).ToString("#,0"), null, "Collecting data....");
+                              // Each kept reading is stored as date, time, temperature, unit, RH and
+                              // RH suffix, followed by three empty fields that writeDataToGrid later
+                              // fills with dew point, wet bulb and mix ratio (indices 6 to 8).
+                              theInfo.Add(Convert.ToDateTime(tkRHData[0]).ToString("d") + "," +
+                                  Convert.ToDateTime(tkRHData[1]).ToString("t") + "," +
+                                  tkRHData[2] + "," + tkRHData[3] + "," + tkRHData[4] + "," +
+                                  tkRHData[5] + ",,,");
+                              isCompleted = true;
+                              iRow++;
+                          }
                       }
                   }
                   catch (System.IO.IOException)
@@ -844,9 +854,9 @@ namespace ExChartRH520
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
             // The port is closed only when a whole timer interval passes without a kept line: each
-            // received line clears tkRHData and the length, and the timer sets isCompleted back to
-            // true at the end of each tick. A line that is read but rejected still leaves tkRHData
-            // set, so it also holds the port open for another tick.
+            // received line sets tkRHData and the length, and the timer clears them and sets
+            // isCompleted back to true at the end of each tick. A line that is read but rejected
+            // also sets tkRHData, so it also holds the port open for another tick.
             if (read_line_data_length == 0 && tkRHData == null && isCompleted)
             {
                 aTimer.Enabled = false;
@@ -856,9 +866,11 @@ namespace ExChartRH520
                 SerialPortClose(sp);
             }
 
-            // This runs after the check, so the first tick after a kept line only re-arms the
-            // flag. The port closes on a later tick, which means quiet time is detected after one
-            // to two intervals of 5700 ms.
+            // This runs after the check, so the first tick after a kept line only clears the
+            // fields and re-arms the flag. The port closes on a later tick, which means quiet time
+            // is detected after one to two intervals of 5700 ms.
+            tkRHData = null;
+            read_line_data_length = 0;
             isCompleted = true;
         }
         #endregion
