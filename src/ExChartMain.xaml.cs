@@ -44,7 +44,6 @@ namespace ExChartRH520
         private int read_line_data_length;                                          //FOR TERMINATING SERIAL PORT DATA READ BASED ON PORT CONVERSION BY DEVICE :-()
         private string[] tkRHData;                                                  //FOR TERMINATING SERIAL PORT DATA READ BASED ON PORT CONVERSION BY DEVICE :-()
         private List<string> lstFinalOutput;                                        //The output to be shown in grids and chart
-        private SeriesPoint theSeries;                                              //Used to add To/Remove From chart
         private XYDiagram2D xyds;                                                   //Used to add To/Remove From chart
         private LineSeries2D lineStack;                                             //Used to add To/Remove From chart
 
@@ -368,9 +367,9 @@ namespace ExChartRH520
                               // example, 0.00727 gives about 50.9 GPP.
                               mixedRatio = humidityRatio * 1000 * 7.000027216;
                               humidity = Math.Round(Convert.ToDouble(tkLine[4]), 2);
-                              dewpoint = Math.Round(Convert.ToDouble(dewpoint), 2);
-                              vaporWB = Math.Round(Convert.ToDouble(vaporWB), 2);
-                              mixedRatio = Math.Round(Convert.ToDouble(mixedRatio), 2);
+                              dewpoint = Math.Round(dewpoint, 2);
+                              vaporWB = Math.Round(vaporWB, 2);
+                              mixedRatio = Math.Round(mixedRatio, 2);
                               // Indices 6 to 8 were left empty when the reading was stored. They
                               // now take the derived values used by the grid row and the output
                               // line.
@@ -385,15 +384,15 @@ namespace ExChartRH520
                           }
                           else
                           {
-                              vaporWB = Math.Round(Convert.ToDouble(vaporWB), 2);
+                              vaporWB = Math.Round(vaporWB, 2);
                               humidityRatio = 0.6219 * vaporLocal / (atmPressure - vaporLocal);
                               // Multiplying by 1000 gives grams per kilogram.
                               mixedRatio = humidityRatio * 1000;
 
                               humidity = Math.Round(Convert.ToDouble(tkLine[4]), 2);
-                              dewpoint = Math.Round(Convert.ToDouble(dewpoint), 2);
-                              vaporWB = Math.Round(Convert.ToDouble(vaporWB), 2);
-                              mixedRatio = Math.Round(Convert.ToDouble(mixedRatio), 2);
+                              dewpoint = Math.Round(dewpoint, 2);
+                              vaporWB = Math.Round(vaporWB, 2);
+                              mixedRatio = Math.Round(mixedRatio, 2);
                               tkLine[6] = dewpoint.ToString();
                               tkLine[7] = vaporWB.ToString();
                               tkLine[8] = mixedRatio.ToString();
@@ -452,13 +451,13 @@ namespace ExChartRH520
             // The file name stamp is year-day-month followed by the short time with colons and
             // spaces removed. Two saves within the same minute give the same name and the second
             // overwrites the first.
-            string theTimeToNow = new StringBuilder
-                (DateTime.Today.Year.ToString() + "-" +
+            string theTimeToNow =
+                DateTime.Today.Year.ToString() + "-" +
                  DateTime.Today.Day.ToString() + "-" +
                                     DateTime.Today.Month.ToString() + "-" +
                                     DateTime.Now.ToShortTimeString()
                                     .Replace(":", "")
-                                    .Replace(" ", "")).ToString();
+                                    .Replace(" ", "");
 
             #region TXT FORMAT OUTPUT
             try
@@ -661,7 +660,7 @@ namespace ExChartRH520
 
                   for (int i = 0; i < countOfData; i++)
                   {
-                      sliced = (lstFinalOutput[i].ToString()).Split(',');
+                      sliced = lstFinalOutput[i].Split(',');
 
                       #region MERGE DATE AND TIME  
                       // The X argument is a formatted date and time string and the scale type is
@@ -700,8 +699,7 @@ namespace ExChartRH520
 
 
                       #region ADD X/Y SERIES
-                      theSeries = new SeriesPoint(theDateTime, chartable);
-                      lss.Points.Add(theSeries);
+                      lss.Points.Add(new SeriesPoint(theDateTime, chartable));
                       #endregion
                   }
 
