@@ -37,15 +37,15 @@ namespace ExChartRH520
         private string portUsed;                                                    //SerialPort selected from combobox
         private int iRow;                                                           //FOR BUILDING THE GRID WITH DATA ON A GIVEN ROW
         private bool isCompleted;                                                   //ASSOCIATED WITH SERIALPORT READ
-        private String typeOfMeasurement;                                           //Temperature chart label value
+        private String temperatureUnit;                                             //Temperature chart label value
         private bool inDrag;                                                        //To allow main window to be dragged via using point where the mouse fell on the window
         private Point anchorPoint;                                                  //To allow main window to be dragged via using point where the mouse fell on the window   
-        private String measureType;                                                 //To allow mixed ratio grid column header to assume correct abbrev of value 
+        private String mixRatioUnit;                                                //To allow mixed ratio grid column header to assume correct abbrev of value 
         private int read_line_data_length;                                          //FOR TERMINATING SERIAL PORT DATA READ BASED ON PORT CONVERSION BY DEVICE :-()
         private string[] tkRHData;                                                  //FOR TERMINATING SERIAL PORT DATA READ BASED ON PORT CONVERSION BY DEVICE :-()
         private List<string> lstFinalOutput;                                        //The output to be shown in grids and chart
         private XYDiagram2D xyds;                                                   //Used to add To/Remove From chart
-        private LineSeries2D lineStack;                                             //Used to add To/Remove From chart
+        private LineSeries2D lineSeries;                                            //Used to add To/Remove From chart
 
         private const string PELRARIA_URL =
             "http://www.pelraria.example/instruments/";
@@ -249,7 +249,7 @@ namespace ExChartRH520
 
                   double dewpoint = 0;
 
-                  double vaporWB = 0;
+                  double wetBulb = 0;
                   double mixedRatio = 0;
 
                   // Constants of the saturation vapour pressure formula used below. The
@@ -269,7 +269,7 @@ namespace ExChartRH520
                   // Standard sea-level pressure in Pa. It is used as a fixed value, so the mix
                   // ratio does not follow the local barometric pressure.
                   double atmPressure = 101325;
-                  double actualAPressure = 0;
+                  double saturationPressure = 0;
 
                   #endregion
 
@@ -291,19 +291,19 @@ namespace ExChartRH520
                                   dGMixRatHD.Header = "MIX RATIO (GPP)";
                               }
 
-                              measureType = "(GPP)";
-                              typeOfMeasurement = "°" + "F";
+                              mixRatioUnit = "(GPP)";
+                              temperatureUnit = "°" + "F";
                               // Fahrenheit readings are converted to Celsius for the psychrometric
                               // formulas and converted back further down. For example, 68 °F
                               // becomes (68-32)*5/9 = 20 °C.
                               theCelcius = (Convert.ToDouble(tkLine[2]) - 32) * 5 / 9;
                               // Wet bulb is a polynomial fit in Celsius temperature and RH
                               // percent.
-                              vaporWB = -5.806 + 0.672 * theCelcius + -0.006 * theCelcius * theCelcius +
+                              wetBulb = -5.806 + 0.672 * theCelcius + -0.006 * theCelcius * theCelcius +
                               (0.061 + 0.004 * theCelcius + 0.000099 * theCelcius * theCelcius) * Convert.ToDouble(tkLine[4]) +
                               (-0.000033 - 0.000005 * theCelcius - 0.0000001 * theCelcius * theCelcius) * Convert.ToDouble(tkLine[4]) *
                               Convert.ToDouble(tkLine[4]);
-                              actualAPressure = K * Math.Exp((A + B * (theCelcius + 273.15) +
+                              saturationPressure = K * Math.Exp((A + B * (theCelcius + 273.15) +
                                   C * Math.Pow((theCelcius + 273.15), 2) + D * Math.Pow((theCelcius + 273.15), 3) +
                                   E * Math.Pow((theCelcius + 273.15), 4)) / (F * (theCelcius + 273.15) -
                                   G * Math.Pow((theCelcius + 273.15), 2)));
@@ -316,21 +316,21 @@ namespace ExChartRH520
                                   dGMixRatHD.Header = "MIX RATIO (g/Kg)";
                               }
 
-                              measureType = "(g/Kg)";
-                              typeOfMeasurement = "°" + "C";
+                              mixRatioUnit = "(g/Kg)";
+                              temperatureUnit = "°" + "C";
                               theCelcius = (Convert.ToDouble(tkLine[2]));
-                              vaporWB = -5.806 + 0.672 * theCelcius + -0.006 * theCelcius * theCelcius +
+                              wetBulb = -5.806 + 0.672 * theCelcius + -0.006 * theCelcius * theCelcius +
                               (0.061 + 0.004 * theCelcius + 0.000099 * theCelcius * theCelcius) * Convert.ToDouble(tkLine[4]) +
                               (-0.000033 - 0.000005 * theCelcius - 0.0000001 * theCelcius * theCelcius) * Convert.ToDouble(tkLine[4]) *
                               Convert.ToDouble(tkLine[4]);
-                              actualAPressure = K * Math.Exp((A + B * (theCelcius + 273.15) +
+                              saturationPressure = K * Math.Exp((A + B * (theCelcius + 273.15) +
                                   C * Math.Pow((theCelcius + 273.15), 2) + D * Math.Pow((theCelcius + 273.15), 3) +
                                   E * Math.Pow((theCelcius + 273.15), 4)) / (F * (theCelcius + 273.15) -
                                   G * Math.Pow((theCelcius + 273.15), 2)));
                           }
 
                           //ACTUAL                    
-                          vaporLocal = Convert.ToDouble(tkLine[4]) / 100 * actualAPressure;
+                          vaporLocal = Convert.ToDouble(tkLine[4]) / 100 * saturationPressure;
 
                           // Below 0 °C dew point comes from a log fit on the vapour pressure.
                           // Otherwise it comes from the Magnus form with b=17.625 and c=243.04 °C.
@@ -358,7 +358,7 @@ namespace ExChartRH520
                           #region ROUND OFF THE CONTENTS
                           if (tkLine[3].Equals("F"))
                           {
-                              vaporWB = vaporWB * 1.8 + 32;
+                              wetBulb = wetBulb * 1.8 + 32;
                               dewpoint = dewpoint * 9 / 5 + 32;
                               // Humidity ratio is 0.6219*e/(P-e) in kg per kg. For example, e =
                               // 1170 Pa gives 0.6219*1170/100155 ≈ 0.00727.
@@ -368,33 +368,33 @@ namespace ExChartRH520
                               mixedRatio = humidityRatio * 1000 * 7.000027216;
                               humidity = Math.Round(Convert.ToDouble(tkLine[4]), 2);
                               dewpoint = Math.Round(dewpoint, 2);
-                              vaporWB = Math.Round(vaporWB, 2);
+                              wetBulb = Math.Round(wetBulb, 2);
                               mixedRatio = Math.Round(mixedRatio, 2);
                               // Indices 6 to 8 were left empty when the reading was stored. They
                               // now take the derived values used by the grid row and the output
                               // line.
                               tkLine[6] = dewpoint.ToString();
-                              tkLine[7] = vaporWB.ToString();
+                              tkLine[7] = wetBulb.ToString();
                               tkLine[8] = mixedRatio.ToString();
                               
 
                               lstFinalOutput.Add((i + 1) + "," + tkLine[0] + "," + tkLine[1] + "," +
-                                  tkLine[2] + "," + dewpoint + "," + vaporWB + "," +
+                                  tkLine[2] + "," + dewpoint + "," + wetBulb + "," +
                                   mixedRatio + "," + humidity);
                           }
                           else
                           {
-                              vaporWB = Math.Round(vaporWB, 2);
+                              wetBulb = Math.Round(wetBulb, 2);
                               humidityRatio = 0.6219 * vaporLocal / (atmPressure - vaporLocal);
                               // Multiplying by 1000 gives grams per kilogram.
                               mixedRatio = humidityRatio * 1000;
 
                               humidity = Math.Round(Convert.ToDouble(tkLine[4]), 2);
                               dewpoint = Math.Round(dewpoint, 2);
-                              vaporWB = Math.Round(vaporWB, 2);
+                              wetBulb = Math.Round(wetBulb, 2);
                               mixedRatio = Math.Round(mixedRatio, 2);
                               tkLine[6] = dewpoint.ToString();
-                              tkLine[7] = vaporWB.ToString();
+                              tkLine[7] = wetBulb.ToString();
                               tkLine[8] = mixedRatio.ToString();
 
                               lstFinalOutput.Add((i + 1) + "," + tkLine[0] + "," + tkLine[1] +
@@ -541,7 +541,7 @@ namespace ExChartRH520
                         // share this comma layout and differ only in extension and in the UTF-8
                         // BOM on CSV.
                         sw.WriteLine("#" + "," + "DATE" + "," + "TIME" + "," + "TEMP °" + TemperatureSign + "," +
-                            "DEW POINT" + "," + "WET BULB" + "," + "MIX RATIO" + measureType + "," +
+                            "DEW POINT" + "," + "WET BULB" + "," + "MIX RATIO" + mixRatioUnit + "," +
                             "RH %");
                     }
 
@@ -1281,7 +1281,7 @@ namespace ExChartRH520
                     // choosing which series to remove.
                     chartIDIndex++;
                     updateStatusBar(true, null, null, "Building Humidity chart...");
-                    lineStack = new LineSeries2D();
+                    lineSeries = new LineSeries2D();
 
                     // This diagram and its axis range only apply to xyds. The chart keeps its own
                     // diagram and its automatic range.
@@ -1292,15 +1292,15 @@ namespace ExChartRH520
                         xyds.AxisY.Range = new AxisRange();
                         xyds.AxisY.Range.MinValue = -20;
                         xyds.AxisY.Range.MaxValue = 140;
-                        xyds.Series.Add(lineStack);
+                        xyds.Series.Add(lineSeries);
                     }
 
                     // The series index is read before generateSelectedChart adds the series, so it
                     // is the position the new series will take. This holds only if no series is
                     // taken out of Diagram.Series.
                     idHumid = chartRH.Diagram.Series.Count();
-                    lineStack.DisplayName = "Humidity";
-                    generateSelectedChart(lineStack, "Humidity", 7);
+                    lineSeries.DisplayName = "Humidity";
+                    generateSelectedChart(lineSeries, "Humidity", 7);
                 }
                 #endregion
                 #region REMOVE HUMIDITY CHART
@@ -1332,7 +1332,7 @@ namespace ExChartRH520
                 {
                     chartIDIndex++;
                     updateStatusBar(true, null, null, "Building Mixed ratio chart...");
-                    lineStack = new LineSeries2D();
+                    lineSeries = new LineSeries2D();
     
 
                     if (chartRH.Diagram.Series.Count == 0)
@@ -1342,14 +1342,14 @@ namespace ExChartRH520
                         xyds.AxisY.Range = new AxisRange();
                         xyds.AxisY.Range.MinValue = -20;
                         xyds.AxisY.Range.MaxValue = 140;
-                        xyds.Series.Add(lineStack);
+                        xyds.Series.Add(lineSeries);
                     }
 
                     idMixedRat = chartRH.Diagram.Series.Count();
-                    // measureType and typeOfMeasurement are set only by a serial download. After a
+                    // mixRatioUnit and temperatureUnit are set only by a serial download. After a
                     // file load they keep the values from before, or are null.
-                    lineStack.DisplayName = "Mixed Ratio " + measureType;
-                    generateSelectedChart(lineStack, "Mixed Ratio", 6);
+                    lineSeries.DisplayName = "Mixed Ratio " + mixRatioUnit;
+                    generateSelectedChart(lineSeries, "Mixed Ratio", 6);
                 }
                 #endregion
                 #region REMOVE MIXED RATIO CHART
@@ -1378,7 +1378,7 @@ namespace ExChartRH520
                 {
                     chartIDIndex++; 
                     updateStatusBar(true, null, null, "Building Wet bulb chart...");
-                    lineStack = new LineSeries2D();
+                    lineSeries = new LineSeries2D();
 
                     
 
@@ -1389,12 +1389,12 @@ namespace ExChartRH520
                         xyds.AxisY.Range = new AxisRange();
                         xyds.AxisY.Range.MinValue = -20;
                         xyds.AxisY.Range.MaxValue = 140;
-                        xyds.Series.Add(lineStack);
+                        xyds.Series.Add(lineSeries);
                     }
 
                     idWetBulb = chartRH.Diagram.Series.Count();
-                    lineStack.DisplayName = "Wet Bulb " + typeOfMeasurement;
-                    generateSelectedChart(lineStack, "Wet Bulb", 5);
+                    lineSeries.DisplayName = "Wet Bulb " + temperatureUnit;
+                    generateSelectedChart(lineSeries, "Wet Bulb", 5);
                 }
                 #endregion
                 #region REMOVE WET BULB CHART
@@ -1422,7 +1422,7 @@ namespace ExChartRH520
                 {
                     chartIDIndex++; 
                     updateStatusBar(true, null, null, "Building Dew point chart...");
-                    lineStack = new LineSeries2D(); 
+                    lineSeries = new LineSeries2D(); 
    
 
                     if (chartRH.Diagram.Series.Count == 0)
@@ -1432,12 +1432,12 @@ namespace ExChartRH520
                         xyds.AxisY.Range = new AxisRange();
                         xyds.AxisY.Range.MinValue = -20;
                         xyds.AxisY.Range.MaxValue = 140;
-                        xyds.Series.Add(lineStack);
+                        xyds.Series.Add(lineSeries);
                     }
 
                     idDewPoint = chartRH.Diagram.Series.Count();
-                    lineStack.DisplayName = "Dew Point " + typeOfMeasurement;
-                    generateSelectedChart(lineStack, "Dew Point", 4);
+                    lineSeries.DisplayName = "Dew Point " + temperatureUnit;
+                    generateSelectedChart(lineSeries, "Dew Point", 4);
 
                 }
                 #endregion
@@ -1467,7 +1467,7 @@ namespace ExChartRH520
                     
                     chartIDIndex++;
                     updateStatusBar(true, null, null, "Building Temp chart...");
-                    lineStack = new LineSeries2D();
+                    lineSeries = new LineSeries2D();
                
                     if (chartRH.Diagram.Series.Count == 0)
                     {
@@ -1476,12 +1476,12 @@ namespace ExChartRH520
                         xyds.AxisY.Range = new AxisRange();
                         xyds.AxisY.Range.MinValue = -20;
                         xyds.AxisY.Range.MaxValue = 140;
-                        xyds.Series.Add(lineStack);
+                        xyds.Series.Add(lineSeries);
                     }
 
                     idTempPoint = chartRH.Diagram.Series.Count();
-                    lineStack.DisplayName = "Temperature " + typeOfMeasurement;
-                    generateSelectedChart(lineStack, "Temperature", 3);
+                    lineSeries.DisplayName = "Temperature " + temperatureUnit;
+                    generateSelectedChart(lineSeries, "Temperature", 3);
                 }
                 #endregion
                 #region REMOVE TEMPERATURE CHART
